@@ -21,6 +21,7 @@ typedef struct { DWORD dwNumberOfItems; DWORD dwIndex; WLAN_INTERFACE_INFO Inter
 #define ERROR_INVALID_HANDLE 6
 #define ERROR_INVALID_PARAMETER 87
 #define ERROR_NOT_FOUND 1168
+#define ERROR_REMOTE_SESSION_LIMIT_EXCEEDED 1220
 #define MAX_ADAPTERS 64
 
 static const char *states[] = { "not_ready", "connected", "ad_hoc_network_formed", "disconnecting",
@@ -30,8 +31,7 @@ static const char *opcodes[] = { "", "autoconf_enabled", "background_scan_enable
 /* every adapter seen since the start, with its settings indexed by opcode */
 static struct { GUID guid; char description[256]; int32_t settings[4]; } adapters[MAX_ADAPTERS];
 static int adapterCount;
-static char clientHandle;
-static int handleOpen;
+static uint32_t openHandles; /* bit n-1 is set while client handle n is open */
 
 static int findAdapter(const GUID *guid) {
 	for(int i = 0; i < adapterCount; i++) {
@@ -47,8 +47,13 @@ static GUID guidOf(const char *description) {
 	return guid;
 }
 
+static int isOpen(void *hClientHandle) {
+	uintptr_t n = (uintptr_t)hClientHandle;
+	return n >= 1 && n <= 32 && (openHandles >> (n - 1) & 1);
+}
+
 static int checkCall(void *hClientHandle, const GUID *guid, int opCode) {
-	if(hClientHandle != &clientHandle || !handleOpen) return ERROR_INVALID_HANDLE;
+	if(!isOpen(hClientHandle)) return ERROR_INVALID_HANDLE;
 	if(guid == NULL || opCode < 1 || opCode > 3) return ERROR_INVALID_PARAMETER;
 	return findAdapter(guid) < 0 ? ERROR_NOT_FOUND : 0;
 }
@@ -56,20 +61,23 @@ static int checkCall(void *hClientHandle, const GUID *guid, int opCode) {
 DWORD WlanOpenHandle(DWORD dwClientVersion, void *pReserved, DWORD *pdwNegotiatedVersion, void **phClientHandle) {
 	if(pReserved != NULL || pdwNegotiatedVersion == NULL || phClientHandle == NULL) return ERROR_INVALID_PARAMETER;
 	*pdwNegotiatedVersion = dwClientVersion < 2 ? dwClientVersion : 2;
-	*phClientHandle = &clientHandle;
-	handleOpen = 1;
+	uintptr_t n = 1;
+	while(n <= 32 && isOpen((void *)n)) n++;
+	if(n > 32) return ERROR_REMOTE_SESSION_LIMIT_EXCEEDED;
+	openHandles |= 1u << (n - 1);
+	*phClientHandle = (void *)n;
 	return 0;
 }
 
 DWORD WlanCloseHandle(void *hClientHandle, void *pReserved) {
-	if(hClientHandle != &clientHandle || !handleOpen) return ERROR_INVALID_HANDLE;
-	handleOpen = 0;
+	if(!isOpen(hClientHandle)) return ERROR_INVALID_HANDLE;
+	openHandles &= ~(1u << ((uintptr_t)hClientHandle - 1));
 	fprintf(stderr, "wlanapi stub: handle closed\n");
 	return 0;
 }
 
 DWORD WlanEnumInterfaces(void *hClientHandle, void *pReserved, WLAN_INTERFACE_INFO_LIST **ppInterfaceList) {
-	if(hClientHandle != &clientHandle || !handleOpen) return ERROR_INVALID_HANDLE;
+	if(!isOpen(hClientHandle)) return ERROR_INVALID_HANDLE;
 	if(ppInterfaceList == NULL) return ERROR_INVALID_PARAMETER;
 	WLAN_INTERFACE_INFO_LIST *list = calloc(1, sizeof(WLAN_INTERFACE_INFO_LIST) + (MAX_ADAPTERS - 1) * sizeof(WLAN_INTERFACE_INFO));
 	const char *path = getenv("WLANAPI_ADAPTERS");
