@@ -6,8 +6,8 @@ using System.Security.Principal;
 
 namespace WLANOptimizer {
     public partial class Form1 {
-	private static Image blueImage = blueIcon.ToBitmap();
-	private static Image greyImage = greyIcon.ToBitmap();
+	private Image blueImage = blueIcon.ToBitmap();
+	private Image greyImage = greyIcon.ToBitmap();
 
 	[DllImport("wlanapi.dll")]
 	static extern unsafe uint WlanOpenHandle( uint dwClientVersion, void* pReserved, uint* pdwNegotiatedVersion, void** phClientHandle );

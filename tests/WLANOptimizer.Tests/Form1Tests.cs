@@ -99,6 +99,7 @@ public class Form1Tests : IDisposable {
 		Assert.Equal(new[] { false, true, false, false, false }, new[] { "checkBoxAutoConfig", "checkBoxBackgroundScan", "checkBoxStreamingMode", "checkBoxMinimize", "checkBoxAutorun" }.Select(name => control<CheckBox>(name).Checked));
 		Assert.Equal(new[] { "blue", "grey", "grey" }, activeTweaks());
 		Assert.True(Form1.oneDeviceConnected);
+		Assert.Same(Form1.blueIcon, ((NotifyIcon)field("trayIcon")).Icon);
 		Assert.True(((System.Windows.Forms.Timer)field("timerEnumInterfaces")).Enabled);
 
 		writeAdapters("associating Start A", "disconnected Start B", "not_ready Start C");
@@ -106,6 +107,7 @@ public class Form1Tests : IDisposable {
 		Assert.Equal(new[] { "[1] Start A Associating", "[2] Start B Disconnected", "[3] Start C Not ready" }, deviceList());
 		Assert.Equal("Device 1 Associating", statusText());
 		Assert.False(Form1.oneDeviceConnected);
+		Assert.Same(Form1.greyIcon, ((NotifyIcon)field("trayIcon")).Icon);
 	}
 
 	[Fact]
@@ -243,17 +245,24 @@ public class Form1Tests : IDisposable {
 	}
 
 	[Fact]
-	public unsafe void QuitEnablesAutoconfigAgainAndClosesTheHandle() {
+	public unsafe void QuitEnablesAutoconfigAgainClosesTheHandleAndEndsTheProgram() {
 		writeAdapters("connected Quit A");
 		Registry.CurrentUser.CreateSubKey(settingsKey).SetValue("AutoConfigDisabled", true);
-		start();
-		call("timerEnumInterfaces_Tick");
-		Assert.Equal("grey", shown("pictureBoxAutoConfig"));
+		string autoConfigBeforeQuit = null;
+		System.Windows.Forms.Timer quit = new System.Windows.Forms.Timer { Interval = 500 };
+		quit.Tick += (sender, e) => {
+			quit.Stop();
+			form = Application.OpenForms.OfType<Form1>().Single();
+			call("timerEnumInterfaces_Tick");
+			autoConfigBeforeQuit = shown("pictureBoxAutoConfig");
+			((NotifyIcon)field("trayIcon")).ContextMenuStrip.Items[1].PerformClick();
+		};
+		quit.Start();
+		typeof(Form1).Assembly.EntryPoint.Invoke(null, new object[0]);
 
-		((NotifyIcon)field("trayIcon")).ContextMenuStrip.Items[1].PerformClick();
+		Assert.Equal("grey", autoConfigBeforeQuit);
 		Assert.True(form.IsDisposed);
 		Assert.Equal(6u, WlanCloseHandle(form.hClient, 0)); // ERROR_INVALID_HANDLE: already closed
-
 		// a new start without admin rights leaves autoconfig as the adapter has it
 		Form1.adminRightsAvailable = false;
 		start();
