@@ -52,10 +52,12 @@ static int isOpen(void *hClientHandle) {
 	return n >= 1 && n <= 32 && (openHandles >> (n - 1) & 1);
 }
 
-static int checkCall(void *hClientHandle, const GUID *guid, int opCode) {
+/* checks a set or query call and finds its adapter's index */
+static int checkCall(void *hClientHandle, const GUID *guid, int opCode, int *index) {
 	if(!isOpen(hClientHandle)) return ERROR_INVALID_HANDLE;
 	if(guid == NULL || opCode < 1 || opCode > 3) return ERROR_INVALID_PARAMETER;
-	return findAdapter(guid) < 0 ? ERROR_NOT_FOUND : 0;
+	*index = findAdapter(guid);
+	return *index < 0 ? ERROR_NOT_FOUND : 0;
 }
 
 DWORD WlanOpenHandle(DWORD dwClientVersion, void *pReserved, DWORD *pdwNegotiatedVersion, void **phClientHandle) {
@@ -110,10 +112,10 @@ DWORD WlanEnumInterfaces(void *hClientHandle, void *pReserved, WLAN_INTERFACE_IN
 }
 
 DWORD WlanSetInterface(void *hClientHandle, const GUID *pInterfaceGuid, int OpCode, DWORD dwDataSize, const void *pData, void *pReserved) {
-	DWORD error = checkCall(hClientHandle, pInterfaceGuid, OpCode);
+	int i;
+	DWORD error = checkCall(hClientHandle, pInterfaceGuid, OpCode, &i);
 	if(error) return error;
 	if(pData == NULL || dwDataSize != sizeof(int32_t)) return ERROR_INVALID_PARAMETER;
-	int i = findAdapter(pInterfaceGuid);
 	int32_t value = *(const int32_t *)pData != 0;
 	if(adapters[i].settings[OpCode] != value) {
 		fprintf(stderr, "wlanapi stub: %s: %s = %s\n", adapters[i].description, opcodes[OpCode], value ? "TRUE" : "FALSE");
@@ -124,11 +126,12 @@ DWORD WlanSetInterface(void *hClientHandle, const GUID *pInterfaceGuid, int OpCo
 
 DWORD WlanQueryInterface(void *hClientHandle, const GUID *pInterfaceGuid, int OpCode, void *pReserved,
 	DWORD *pdwDataSize, void **ppData, int32_t *pWlanOpcodeValueType) {
-	DWORD error = checkCall(hClientHandle, pInterfaceGuid, OpCode);
+	int i;
+	DWORD error = checkCall(hClientHandle, pInterfaceGuid, OpCode, &i);
 	if(error) return error;
 	if(pdwDataSize == NULL || ppData == NULL) return ERROR_INVALID_PARAMETER;
 	int32_t *data = malloc(sizeof(int32_t));
-	*data = adapters[findAdapter(pInterfaceGuid)].settings[OpCode];
+	*data = adapters[i].settings[OpCode];
 	*pdwDataSize = sizeof(int32_t);
 	*ppData = data;
 	if(pWlanOpcodeValueType) *pWlanOpcodeValueType = 2; /* wlan_opcode_value_type_set_by_user */
