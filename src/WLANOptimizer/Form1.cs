@@ -128,7 +128,7 @@ namespace WLANOptimizer {
 		if(!adminRightsAvailable) {
 			checkBoxAutoConfig.Enabled = false;		
 			pictureBoxUAC.Image = Image.FromStream(uacIconStream);
-			pictureBoxUAC2.Image = Image.FromStream(uacIconStream);
+			pictureBoxUAC2.Image = pictureBoxUAC.Image;
 		} else {
 			checkBoxAutoConfig.Enabled = true;	
 		}
