@@ -162,7 +162,7 @@ namespace WLANOptimizer {
 	static extern unsafe void* GetCurrentProcess();
 	
 	[DllImport("kernel32.dll")]
-	static extern unsafe void* SetProcessWorkingSetSize( void* hProcess, uint dwMinimumWorkingSetSize, uint dwMaximumWorkingSetSize );
+	static extern unsafe void* SetProcessWorkingSetSize( void* hProcess, IntPtr dwMinimumWorkingSetSize, IntPtr dwMaximumWorkingSetSize );
         public static unsafe void MinimizeMemoryUsage()
         {
 		// Collect first and then wait for finalizers, so objects freed by finalizers are gone
@@ -174,7 +174,7 @@ namespace WLANOptimizer {
 		void* hProcess = GetCurrentProcess();
 		// An all-ones value for both the minimum and the maximum asks Windows to trim the process
 		// working set rather than set a size.
-		uint param = 4294967295; // -1
+		IntPtr param = new IntPtr(-1);
 		SetProcessWorkingSetSize(hProcess, param, param);
 
 		// Compact heap
