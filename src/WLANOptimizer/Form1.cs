@@ -206,13 +206,13 @@ namespace WLANOptimizer {
 		key.Close();
 		
 		try {
-			// Any failure here is swallowed: a missing Run key gives a null key, and DeleteValue
-			// throws when the value is already absent.
+			// Any failure here is swallowed: a missing Run key gives a null key. DeleteValue passes
+			// over a value that is already absent, so the key is still closed.
 			key = Registry.CurrentUser.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 			if(checkBoxAutorun.Checked) {
 				key.SetValue("WLAN Optimizer", Application.ExecutablePath);
 			} else {
-				key.DeleteValue("WLAN Optimizer");
+				key.DeleteValue("WLAN Optimizer", false);
 			}
 			key.Close();
 		}
