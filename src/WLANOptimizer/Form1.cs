@@ -852,19 +852,18 @@ namespace WLANOptimizer {
 			regionPrefix.Equals("de-at", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("nl-nl", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("fi", StringComparison.InvariantCultureIgnoreCase)||
+			regionPrefix.Equals("fi-fi", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("fr-fr", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("fr-lu", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("el", StringComparison.InvariantCultureIgnoreCase)||
+			regionPrefix.Equals("el-gr", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("en-ie", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("it-it", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("mt", StringComparison.InvariantCultureIgnoreCase)||
+			regionPrefix.Equals("mt-mt", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("es-es", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("es-do", StringComparison.InvariantCultureIgnoreCase)||
 			regionPrefix.Equals("pt-pt", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("sk", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("sl", StringComparison.InvariantCultureIgnoreCase)) { // EUR
+			regionPrefix.Equals("sk-sk", StringComparison.InvariantCultureIgnoreCase)||
+			regionPrefix.Equals("sl-si", StringComparison.InvariantCultureIgnoreCase)) { // EUR
 				try {
 					System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_EUR");
 				} catch (Exception exc) {
