@@ -189,10 +189,9 @@ namespace WLANOptimizer {
 	// store settings in persistent registry store
 	private void saveSettings()
 	{
-		RegistryKey key = null;
 		// CreateSubKey opens the key, or creates it on first run, so the SetValue calls below
 		// always have a key.
-		key = Registry.CurrentUser.CreateSubKey("Software\\WLAN Optimizer .NET");
+		RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WLAN Optimizer .NET");
 		
 		// Written only with admin rights, so a save without them keeps whatever value was stored
 		// before.
@@ -221,22 +220,21 @@ namespace WLANOptimizer {
 	
 	// load settings from persistent registry store
 	private void loadSettings() {
-		RegistryKey key = null;
 		// CreateSubKey rather than OpenSubKey, so the key exists even on first run and Close below
 		// has an object.
-		key = Registry.CurrentUser.CreateSubKey("Software\\WLAN Optimizer .NET");
+		RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\WLAN Optimizer .NET");
 		
 		try {
 			// SetValue stores a bool as the string "True" or "False", so the stored value is
 			// compared with the string. A missing value makes GetValue return null, and the
 			// NullReferenceException drops to the default in the catch.
-			checkBoxAutoConfig.Checked = (key.GetValue("AutoConfigDisabled").Equals("True")) ? true : false;
+			checkBoxAutoConfig.Checked = key.GetValue("AutoConfigDisabled").Equals("True");
 		} catch(Exception e) {
 			checkBoxAutoConfig.Checked = false;
 		}
 		
 		try {
-			checkBoxBackgroundScan.Checked = (key.GetValue("BackgroundScanEnabled").Equals("True")) ? true : false;
+			checkBoxBackgroundScan.Checked = key.GetValue("BackgroundScanEnabled").Equals("True");
 		} catch(Exception e) {
 			// Unlike the other settings, background scan defaults to checked when nothing is
 			// stored.
@@ -244,19 +242,19 @@ namespace WLANOptimizer {
 		}
 		
 		try {
-			checkBoxStreamingMode.Checked = (key.GetValue("StreamingModeEnabled").Equals("True")) ? true : false;
+			checkBoxStreamingMode.Checked = key.GetValue("StreamingModeEnabled").Equals("True");
 		} catch(Exception e) {
 			checkBoxStreamingMode.Checked = false;
 		}
 		
 		try {
-			checkBoxMinimize.Checked = (key.GetValue("MinimizeToTray").Equals("True")) ? true : false;
+			checkBoxMinimize.Checked = key.GetValue("MinimizeToTray").Equals("True");
 		} catch(Exception e) {
 			checkBoxMinimize.Checked = false;
 		}
 		
 		try {
-			checkBoxAutorun.Checked = (key.GetValue("Autorun").Equals("True")) ? true : false;
+			checkBoxAutorun.Checked = key.GetValue("Autorun").Equals("True");
 		} catch(Exception e) {
 			checkBoxAutorun.Checked = false;
 		}
