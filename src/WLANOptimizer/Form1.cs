@@ -837,31 +837,28 @@ namespace WLANOptimizer {
 	// open paypal donation page for the correct currency
 	private void buttonDonate_Click(object sender, EventArgs e) {
 		
-		InputLanguage l = null;
-		l = InputLanguage.DefaultInputLanguage;
-		// Concatenating with an empty string turns the culture into its name, for example "de-DE";
-		// the comparisons below ignore case.
-		string regionPrefix = ""+l.Culture;
+		// The input language's culture name, for example "de-DE"; the comparisons below ignore case.
+		string cultureName = InputLanguage.DefaultInputLanguage.Culture.Name;
 		
 		// Cultures are matched in order EUR, GBP, AUD, CAD, CHF. Any culture not listed falls
 		// through to the USD page at the end.
-		if(regionPrefix.Equals("de-de", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("de-lu", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("de-at", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("nl-nl", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("fi-fi", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("fr-fr", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("fr-lu", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("el-gr", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("en-ie", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("it-it", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("mt-mt", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("es-es", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("pt-pt", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("sk-sk", StringComparison.InvariantCultureIgnoreCase)||
-			regionPrefix.Equals("sl-si", StringComparison.InvariantCultureIgnoreCase)) { // EUR
+		if(cultureName.Equals("de-de", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("de-lu", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("de-at", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("nl-nl", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("fi-fi", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("fr-fr", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("fr-lu", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("nl-be", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("el-gr", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("en-ie", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("it-it", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("mt-mt", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("es-es", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("pt-pt", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("sk-sk", StringComparison.InvariantCultureIgnoreCase)||
+			cultureName.Equals("sl-si", StringComparison.InvariantCultureIgnoreCase)) { // EUR
 				try {
 					System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_EUR");
 				} catch (Exception exc) {
@@ -870,7 +867,7 @@ namespace WLANOptimizer {
 				return;
 			}
 					
-		if(regionPrefix.Equals("en-gb", StringComparison.InvariantCultureIgnoreCase)) { // GBP
+		if(cultureName.Equals("en-gb", StringComparison.InvariantCultureIgnoreCase)) { // GBP
 			try {
 				System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_GBP");
 			} catch (Exception exc) {
@@ -879,7 +876,7 @@ namespace WLANOptimizer {
 			return;
 		}
 			
-		if(regionPrefix.Equals("en-au", StringComparison.InvariantCultureIgnoreCase)) { // AUD
+		if(cultureName.Equals("en-au", StringComparison.InvariantCultureIgnoreCase)) { // AUD
 			try {
 				System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_AUD");
 			} catch (Exception exc) {
@@ -888,8 +885,8 @@ namespace WLANOptimizer {
 			return;
 		}
 					
-		if(regionPrefix.Equals("en-ca", StringComparison.InvariantCultureIgnoreCase) ||
-			regionPrefix.Equals("fr-ca", StringComparison.InvariantCultureIgnoreCase)) { // CAD
+		if(cultureName.Equals("en-ca", StringComparison.InvariantCultureIgnoreCase) ||
+			cultureName.Equals("fr-ca", StringComparison.InvariantCultureIgnoreCase)) { // CAD
 					
 			try {
 				System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_CAD");
@@ -899,9 +896,9 @@ namespace WLANOptimizer {
 			return;
 		}
 					
-		if(regionPrefix.Equals("de-ch", StringComparison.InvariantCultureIgnoreCase) ||
-			regionPrefix.Equals("it-ch", StringComparison.InvariantCultureIgnoreCase) ||
-			regionPrefix.Equals("fr-ch", StringComparison.InvariantCultureIgnoreCase)) { // CHF
+		if(cultureName.Equals("de-ch", StringComparison.InvariantCultureIgnoreCase) ||
+			cultureName.Equals("it-ch", StringComparison.InvariantCultureIgnoreCase) ||
+			cultureName.Equals("fr-ch", StringComparison.InvariantCultureIgnoreCase)) { // CHF
 
 			try {
 				System.Diagnostics.Process.Start("https://www.paypal.com/cgi-bin/webscr?cmd=_s-xclick&hosted_button_id=DONATE_BUTTON_ID_CHF");
