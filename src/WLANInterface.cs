@@ -6,8 +6,7 @@ internal class WLANInterface {
     public int backgroundScanState;
     public int streamingModeState;
     /// <summary>
-    /// UNKNOWN, OFF and ON are the only values the shown code assigns to the three state fields;
-    /// they are static but not readonly.
+    /// Values of the three state fields: UNKNOWN until a query reads the setting, then OFF or ON.
     /// </summary>
     public static int UNKNOWN = -1;
     public static int OFF = 0;

@@ -87,7 +87,7 @@ namespace WLANOptimizer {
 	public static int streamingModeEnabled = UNKNOWN;
 
 	/// <summary>
-	/// Static flags are shared by every instance and persist for the life of the process.
+	/// Set by EnumInterfaces when the device list no longer matches the adapters and is rebuilt.
 	/// </summary>
 	public static bool refresh = true;
 	
