@@ -641,7 +641,7 @@ namespace WLANOptimizer {
         // 
         this.pictureBoxUAC2.Image = ((System.Drawing.Image)(resources.GetObject("pictureBoxUAC.Image")));
         this.pictureBoxUAC2.Location = new System.Drawing.Point(120, 14);
-        this.pictureBoxUAC2.Name = "pictureBoxUAC";
+        this.pictureBoxUAC2.Name = "pictureBoxUAC2";
         this.pictureBoxUAC2.Size = new System.Drawing.Size(16, 16);
         this.pictureBoxUAC2.TabIndex = 3;
         this.pictureBoxUAC2.TabStop = false;
